@@ -11,8 +11,7 @@ namespace Fertilizer_mixer
 	public partial class AboutPage : ContentPage
 	{
         /// <summary>
-        /// The Binding resolves only if the page's BindingContext is this page, which is set
-        /// outside this file. Each read of this getter builds a new Command, and the parameter is
+        /// The Binding resolves because the constructor makes this page its BindingContext. Each read of this getter builds a new Command, and the parameter is
         /// the URL given in the XAML CommandParameter.
         /// </summary>
         public ICommand TapCommand => new Command<string>(async (string url) =>
@@ -22,6 +21,7 @@ namespace Fertilizer_mixer
         public AboutPage()
 		{
 			InitializeComponent();
+            BindingContext = this;
             // The policy is built inline, so it shows without a network connection.
             policy.Source = Policy();
             // Track must run before CurrentVersion and CurrentBuild are read, so the values are

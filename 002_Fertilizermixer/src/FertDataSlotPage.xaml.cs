@@ -411,7 +411,7 @@ namespace Fertilizer_mixer
                 string[] F = val.Split('|');
                 if (F.Length > 0)
                 {
-                    string title = Preferences.Get(slot + "-Title", "");
+                    string title = Preferences.Get(slot + "-N", "");
                     if (title != "") htmlsource.Html = htmlsource.Html + "<h3>" + title + "</h3>";
                     for (int i = 0; i < F.Length - 1; i++)
                     {

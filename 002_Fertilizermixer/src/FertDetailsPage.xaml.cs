@@ -1,5 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Fertilizer_mixer.Resources;
 
 namespace Fertilizer_mixer
 {
@@ -142,7 +143,7 @@ namespace Fertilizer_mixer
             // number. Focus goes back to the field so the user corrects it before moving on.
             if (!(float.TryParse(nTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
-                await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.Nitrogen + " " + Resources.AppResources.ValueError + ", (0 - 100)", Resources.AppResources.Ok);
+                await DisplayAlert(AppResources.Error, AppResources.Nitrogen + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
                 nTxt.Focus();
             }
             else
@@ -156,7 +157,7 @@ namespace Fertilizer_mixer
                 nTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
                     // Returning here skips DataChanged, so the colors are not refreshed while the
                     // total is over 100.
                     return;
@@ -169,7 +170,7 @@ namespace Fertilizer_mixer
         {
             if (!(float.TryParse(pTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
-                await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.Phosphorus + " " + Resources.AppResources.ValueError + ", (0 - 100)", Resources.AppResources.Ok);
+                await DisplayAlert(AppResources.Error, AppResources.Phosphorus + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
                 pTxt.Focus();
             }
             else
@@ -178,7 +179,7 @@ namespace Fertilizer_mixer
                 pTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
                     return;
                 }
                 DataChanged();
@@ -189,7 +190,7 @@ namespace Fertilizer_mixer
         {
             if (!(float.TryParse(kTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
-                await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.Potassium + " " + Resources.AppResources.ValueError + ", (0 - 100)", Resources.AppResources.Ok);
+                await DisplayAlert(AppResources.Error, AppResources.Potassium + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
                 kTxt.Focus();
             }
             else
@@ -198,7 +199,7 @@ namespace Fertilizer_mixer
                 kTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
                     return;
                 }
                 DataChanged();
@@ -209,7 +210,7 @@ namespace Fertilizer_mixer
         {
             if (!(float.TryParse(caTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
-                await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.Calcium + " " + Resources.AppResources.ValueError + ", (0 - 100)", Resources.AppResources.Ok);
+                await DisplayAlert(AppResources.Error, AppResources.Calcium + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
                 caTxt.Focus();
             }
             else
@@ -218,7 +219,7 @@ namespace Fertilizer_mixer
                 caTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
                     return;
                 }
                 DataChanged();
@@ -229,7 +230,7 @@ namespace Fertilizer_mixer
         {
             if (!(float.TryParse(mgTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
-                await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.Magnesium + " " + Resources.AppResources.ValueError + ", (0 - 100)", Resources.AppResources.Ok);
+                await DisplayAlert(AppResources.Error, AppResources.Magnesium + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
                 mgTxt.Focus();
             }
             else
@@ -238,7 +239,7 @@ namespace Fertilizer_mixer
                 mgTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
                     return;
                 }
                 DataChanged();
@@ -249,7 +250,7 @@ namespace Fertilizer_mixer
         {
             if (!(float.TryParse(sTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
-                await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.Sulfur + " " + Resources.AppResources.ValueError + ", (0 - 100)", Resources.AppResources.Ok);
+                await DisplayAlert(AppResources.Error, AppResources.Sulfur + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
                 sTxt.Focus();
             }
             else
@@ -258,7 +259,7 @@ namespace Fertilizer_mixer
                 sTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
                     return;
                 }
                 DataChanged();
@@ -269,7 +270,7 @@ namespace Fertilizer_mixer
         {
             if (!(float.TryParse(feTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
-                await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.Iron + " " + Resources.AppResources.ValueError + ", (0 - 100)", Resources.AppResources.Ok);
+                await DisplayAlert(AppResources.Error, AppResources.Iron + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
                 feTxt.Focus();
             }
             else
@@ -278,7 +279,7 @@ namespace Fertilizer_mixer
                 feTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
                     return;
                 }
                 DataChanged();
@@ -289,7 +290,7 @@ namespace Fertilizer_mixer
         {
             if (!(float.TryParse(mnTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
-                await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.Manganese + " " + Resources.AppResources.ValueError + ", (0 - 100)", Resources.AppResources.Ok);
+                await DisplayAlert(AppResources.Error, AppResources.Manganese + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
                 mnTxt.Focus();
             }
             else
@@ -298,7 +299,7 @@ namespace Fertilizer_mixer
                 mnTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
                     return;
                 }
                 DataChanged();
@@ -309,7 +310,7 @@ namespace Fertilizer_mixer
         {
             if (!(float.TryParse(znTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
-                await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.Zinc + " " + Resources.AppResources.ValueError + ", (0 - 100)", Resources.AppResources.Ok);
+                await DisplayAlert(AppResources.Error, AppResources.Zinc + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
                 znTxt.Focus();
             }
             else
@@ -318,7 +319,7 @@ namespace Fertilizer_mixer
                 znTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
                     return;
                 }
                 DataChanged();
@@ -330,7 +331,7 @@ namespace Fertilizer_mixer
         {
             if (!(float.TryParse(coTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
-                await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.Copper + " " + Resources.AppResources.ValueError + ", (0 - 100)", Resources.AppResources.Ok);
+                await DisplayAlert(AppResources.Error, AppResources.Copper + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
                 coTxt.Focus();
             }
             else
@@ -339,7 +340,7 @@ namespace Fertilizer_mixer
                 coTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
                     return;
                 }
                 DataChanged();
@@ -351,7 +352,7 @@ namespace Fertilizer_mixer
         {
             if (!(float.TryParse(bTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
-                await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.Boron + " " + Resources.AppResources.ValueError + ", (0 - 100)", Resources.AppResources.Ok);
+                await DisplayAlert(AppResources.Error, AppResources.Boron + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
                 bTxt.Focus();
             }
             else
@@ -360,7 +361,7 @@ namespace Fertilizer_mixer
                 bTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
                     return;
                 }
                 DataChanged();
@@ -371,7 +372,7 @@ namespace Fertilizer_mixer
         {
             if (!(float.TryParse(moTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
-                await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.Molybdenum + " " + Resources.AppResources.ValueError + ", (0 - 100)", Resources.AppResources.Ok);
+                await DisplayAlert(AppResources.Error, AppResources.Molybdenum + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
                 moTxt.Focus();
             }
             else
@@ -380,7 +381,7 @@ namespace Fertilizer_mixer
                 moTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
                     return;
                 }
                 DataChanged();
@@ -391,7 +392,7 @@ namespace Fertilizer_mixer
         {
             if (!(float.TryParse(clTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
-                await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.Chlorine + " " + Resources.AppResources.ValueError + ", (0 - 100)", Resources.AppResources.Ok);
+                await DisplayAlert(AppResources.Error, AppResources.Chlorine + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
                 clTxt.Focus();
             }
             else
@@ -400,7 +401,7 @@ namespace Fertilizer_mixer
                 clTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
                     return;
                 }
                 DataChanged();
@@ -412,7 +413,7 @@ namespace Fertilizer_mixer
         {
             if (!(float.TryParse(niTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
-                await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.Nickel + " " + Resources.AppResources.ValueError + ", (0 - 100)", Resources.AppResources.Ok);
+                await DisplayAlert(AppResources.Error, AppResources.Nickel + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
                 niTxt.Focus();
             }
             else
@@ -421,7 +422,7 @@ namespace Fertilizer_mixer
                 niTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
                     return;
                 }
                 DataChanged();
@@ -526,7 +527,7 @@ namespace Fertilizer_mixer
                 // both sides, but the result is the same as with &&.
                 if (f.Name == "" & f.Nitrogen + f.Phosphorus + f.Potassium == 0)
                 {
-                    await DisplayAlert(Resources.AppResources.Warning, Resources.AppResources.NPKAreZeroYouMustApplyName, Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Warning, AppResources.NPKAreZeroYouMustApplyName, AppResources.Ok);
                     nameTxt.Focus();
                     return;
                 }
@@ -543,7 +544,7 @@ namespace Fertilizer_mixer
                     await Navigation.PopModalAsync();
                 }
                 else
-                    await DisplayAlert(Resources.AppResources.Error, Resources.AppResources.TotalElementsValueMustLessThan + " 100", Resources.AppResources.Ok);
+                    await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
             }
             else //Dont leave a mixture with total zero return only
                 await Navigation.PopModalAsync();
@@ -667,11 +668,6 @@ namespace Fertilizer_mixer
         private void niTxt_Focused(object sender, FocusEventArgs e)
         {
             niTxt.TextColor = Color.Black;
-        }
-
-        private void nameTxt_Unfocused(object sender, FocusEventArgs e)
-        {
-            f.Name = nameTxt.Text;
         }
     }
 }

@@ -64,7 +64,7 @@ namespace Fertilizer_mixer
 		{
 			// Resets the resource culture to the language passed in, discarding any choice on this
 			// page.
-			Resources.AppResources.Culture = new CultureInfo(PreviousLang);
+			AppResources.Culture = new CultureInfo(PreviousLang);
 			Navigation.PopModalAsync();
 		}
 

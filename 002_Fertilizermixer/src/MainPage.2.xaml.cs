@@ -6,10 +6,8 @@ using System.Threading.Tasks;
 using System.Resources;
 using System.Globalization;
 using Xam.Plugin;
-using FertilizerMixCore.Models;
 using Fertilizer_mixer.Resources;
 using Fertilizer_mixer.Helpers;
-using FertilizerMixCore;
 using Forms9Patch;
 using Xamarin.Essentials;
 

@@ -13,7 +13,6 @@ using ScrollView = Xamarin.Forms.ScrollView;
 using StackLayout = Xamarin.Forms.StackLayout;
 namespace Fertilizer_mixer
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MainPage : ContentPage
     {
 		private Grid mainFrame;
@@ -62,11 +61,6 @@ namespace Fertilizer_mixer
 		private Button toImgBtn;
 		private Button helpBtn;
 		private Button leafBtn;
-
-		public MainPage()
-		{
-			InitializeComponent();
-		}
 
 		/// <summary>
 		/// Builds the page in code. mainFrame rows: top bar 0, slot name 1, fertilizer list 2,

@@ -9,7 +9,6 @@ using Fertilizer_mixer.Resources;
 using Xamarin.Essentials;
 using Fertilizer_mixer.Helpers;
 using Xamarin.Forms.Internals;
-using static Fertilizer_mixer.Models.AppMessage;
 using Plugin.StoreReview;
 
 namespace Fertilizer_mixer

@@ -6,11 +6,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 namespace Fertilizer_mixer
 {
-    /// <summary>
-    /// The Quanitity spelling is referenced as written throughout the page, so renaming the member
-    /// means changing every use.
-    /// </summary>
-    public enum UnitType { Weight, Quanitity, All }
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class UnitSelect : ContentPage
     {
