@@ -19,6 +19,7 @@ namespace Fertilizer_mixer
 		{
 			InitializeComponent ();
             favFormList = new ObservableCollection<FavFormula>();
+            LoadFervFormula();
 		}
 
         public void Initial()

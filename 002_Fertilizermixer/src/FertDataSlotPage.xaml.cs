@@ -211,7 +211,7 @@ namespace Fertilizer_mixer
                     else
                     {
                         // An unparsable filler throws away the whole set, not just the filler.
-                        fs.FSet = null;
+                        fs.FSet.Clear();
                         return false;
                     }
                 }

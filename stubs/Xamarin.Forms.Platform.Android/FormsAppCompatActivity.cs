@@ -13,9 +13,11 @@ namespace Xamarin.Forms.Platform.Android
     public class Dialog
     {
         readonly Action<string> complete;
+        readonly string dismissed;
 
-        internal Dialog(string title, string message, string accept, string cancel, IEnumerable<string> buttons, string initialValue, Action<string> complete)
+        internal Dialog(string title, string message, string accept, string cancel, IEnumerable<string> buttons, string initialValue, string dismissed, Action<string> complete)
         {
+            this.dismissed = dismissed;
             Title = title;
             Message = message;
             Accept = accept;
@@ -42,6 +44,9 @@ namespace Xamarin.Forms.Platform.Android
             complete(text);
         }
 
+        /// <summary>Cancels: an alert's cancel button, an action sheet's cancel, or a prompt's (no text).</summary>
+        public void Dismiss() => Answer(dismissed);
+
         public override string ToString() =>
             "[dialog] " + Title + ": " + Message + " " + string.Join(" / ", Buttons.Concat(new[] { Accept, Cancel }).Where(b => b != null));
     }
@@ -67,11 +72,11 @@ namespace Xamarin.Forms.Platform.Android
             Application = application;
             Application.Current = application;
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, a) =>
-                Add(new Dialog(a.Title, a.Message, a.Accept, a.Cancel, null, null, text => a.SetResult(text != null && text == a.Accept))));
+                Add(new Dialog(a.Title, a.Message, a.Accept, a.Cancel, null, null, a.Cancel, text => a.SetResult(text != null && text == a.Accept))));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, a) =>
-                Add(new Dialog(a.Title, null, null, a.Cancel, a.Buttons, null, text => a.SetResult(text))));
+                Add(new Dialog(a.Title, null, null, a.Cancel, a.Buttons, null, a.Cancel, text => a.SetResult(text))));
             MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (page, a) =>
-                Add(new Dialog(a.Title, a.Message, a.Accept, a.Cancel, null, a.InitialValue, text => a.SetResult(text))));
+                Add(new Dialog(a.Title, a.Message, a.Accept, a.Cancel, null, a.InitialValue, null, text => a.SetResult(text))));
             application.ModalPushed += (s, e) => Show(e.Modal);
             Show(application.MainPage);
             foreach (Page modal in application.MainPage.Navigation.ModalStack)
