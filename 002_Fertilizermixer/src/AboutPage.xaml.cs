@@ -11,7 +11,8 @@ namespace Fertilizer_mixer
 	public partial class AboutPage : ContentPage
 	{
         /// <summary>
-        /// The Binding resolves because the constructor makes this page its BindingContext. Each read of this getter builds a new Command, and the parameter is
+        /// The Binding resolves because the constructor makes this page its BindingContext.
+        /// Each read of this getter builds a new Command, and the parameter is
         /// the URL given in the XAML CommandParameter.
         /// </summary>
         public ICommand TapCommand => new Command<string>(async (string url) =>

@@ -415,7 +415,7 @@ namespace Fertilizer_mixer
             // loses focus.
             FertilizerGlobals.GlobalFertName = nameTxt.Text;
             // ParseAmount turns null text from a never-edited field into 0. The stored value is
-            // not rounded, unlike the unfocus handlers.
+            // not rounded.
             FertilizerGlobals.GlobalFertNitrogen = ParseAmount(nTxt.Text);
             FertilizerGlobals.GlobalFertPhosphorus = ParseAmount(pTxt.Text);
             FertilizerGlobals.GlobalFertPotassium = ParseAmount(kTxt.Text);
