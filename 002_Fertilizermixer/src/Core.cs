@@ -380,11 +380,11 @@ namespace Fertilizer_mixer
                     }
 
                     // After the fine pass the search stops and the best mix stored during the
-                    // search is restored.
+                    // search, if any, is restored.
                     if (index >= 2)
                     {
                         ret = -2;
-                        if (mAveErrDif > -1 & mAveErrDif <= most)
+                        if (most < mAveErrDif)
                         {
                             for (int i = 0; i < list.Count; i++)
                             {
@@ -577,15 +577,15 @@ namespace Fertilizer_mixer
         }
             
         /// <summary>
-        /// GetLength(index) reads dimension index, so index must be 0 or 1. Both give the list size
-        /// only because the array has two rows. Throws if no search has run yet.
+        /// index is the row, 0 or 1; each row holds one entry per fertilizer. Throws if no search
+        /// has run yet.
         /// </summary>
         public MostQuantity[] GetMostQuantity(int index)
         {            
-            if (MostQuan.GetLength(index) > 0)
+            if (MostQuan.GetLength(1) > 0)
             {
-                MostQuantity[] p = new MostQuantity[MostQuan.GetLength(index)];
-                for (int i = 0; i < MostQuan.GetLength(index); i++)
+                MostQuantity[] p = new MostQuantity[MostQuan.GetLength(1)];
+                for (int i = 0; i < MostQuan.GetLength(1); i++)
                 {
                     p[i].Id = MostQuan[index, i].Id;
                     p[i].Quantity = MostQuan[index, i].Quantity;
