@@ -15,7 +15,7 @@ namespace Fertilizer_mixer
 {
     public partial class MainPage : ContentPage
     {
-        private async void AddFertM2()
+        private async Task AddFertM2()
         {
             // The preset is applied only if ClearList reports that clearing went ahead. The
             // Children[0..n] slots being filled must already exist in listContainer.
@@ -49,7 +49,7 @@ namespace Fertilizer_mixer
             }
         }
 
-        private async void AddFertM3()
+        private async Task AddFertM3()
         {
             bool okToAdd = await ClearList();
             if (okToAdd)
@@ -94,28 +94,27 @@ namespace Fertilizer_mixer
             }
         }
 
-        private void m1Btn_Clicked(object sender, EventArgs e)
+        private async void m1Btn_Clicked(object sender, EventArgs e)
         {
             m1Btn.IsEnabled = false;
-            // AddFertM1 is async void and waits on ClearList, so Recal can run before the preset
-            // rows are assigned.
-            AddFertM1();
+            // AddFertM1 waits on ClearList, so Recal waits for it and runs on the preset rows.
+            await AddFertM1();
             Recal(ManualFiller);
             m1Btn.IsEnabled = true;
         }
 
-        private void m2Btn_Clicked(object sender, EventArgs e)
+        private async void m2Btn_Clicked(object sender, EventArgs e)
         {
             m2Btn.IsEnabled = false;
-            AddFertM2();
+            await AddFertM2();
             Recal(ManualFiller);
             m2Btn.IsEnabled = true;
         }
 
-        private void m3Btn_Clicked(object sender, EventArgs e)
+        private async void m3Btn_Clicked(object sender, EventArgs e)
         {
             m3Btn.IsEnabled = false;
-            AddFertM3();
+            await AddFertM3();
             Recal(ManualFiller);
             m3Btn.IsEnabled = true;
         }
@@ -392,12 +391,11 @@ namespace Fertilizer_mixer
                 }
                 netTxt.IsEnabled = true;
                 fillerTxt.IsEnabled = true;
-                // The net total is fertilizer plus filler. In the no-filler branch, averageSE can
-                // be negative here, and it is still added.
-                TotalQuantity = averageSE + result.Q;
+                // The net total is fertilizer plus filler; the no-filler branch set the filler to 0.
+                TotalQuantity = ManualFiller + result.Q;
                 netTxt.Text = TotalQuantity.ToString("#,##0.0");
                 htmlSource.Html += "<br><b>" +AppResources.FertQuan+ " = " + result.Q.ToString("#,##0.0") + "</b><br>";
-                htmlSource.Html += "<b>" +AppResources.TotalAmount+ " = " + (averageSE + result.Q).ToString("#,##0.0") + "</b><br>";
+                htmlSource.Html += "<b>" +AppResources.TotalAmount+ " = " + (ManualFiller + result.Q).ToString("#,##0.0") + "</b><br>";
 
                 htmlSource.Html += "<br><b>" + AppResources.ListInusedFert + " --------</b><br>";
                 for (int j = 0; j < oFList.Count; j++)

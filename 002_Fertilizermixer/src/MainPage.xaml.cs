@@ -201,9 +201,9 @@ namespace Fertilizer_mixer
         private async void AssignTotalAmount()
         {
             // The choice only parses when it is a number, so Cancel or dismissing the sheet leaves
-            // nothing applied. "10,000" is parsed with the current culture's number rules.
+            // nothing applied. The choices are invariant text, so "10,000" is ten thousand anywhere.
             if (double.TryParse(await DisplayActionSheet("Selecte value", cancel: "Cancel", null,
-                "10", "25", "50", "100", "250", "500", "1000", "1500", "2000", "2500", "5000", "10,000"), out TotalQuantity))
+                "10", "25", "50", "100", "250", "500", "1000", "1500", "2000", "2500", "5000", "10,000"), NumberStyles.Number, CultureInfo.InvariantCulture, out TotalQuantity))
             {
                 netTxt.Text = TotalQuantity.ToString("0.0");
                 CalNetTotal();
@@ -327,9 +327,7 @@ namespace Fertilizer_mixer
                     cuSum += onefert.QCopper;
                     moSum += onefert.QMolybdenum;
                     clSum += onefert.QChloride;
-                    // Nickel is summed from Nickel rather than a Q-prefixed member like the other
-                    // elements.
-                    niSum += onefert.Nickel;
+                    niSum += onefert.QNickel;
                     
                     fertSum += onefert.Quantity;
 
@@ -584,7 +582,7 @@ namespace Fertilizer_mixer
         /// Loads the default example of three 100-unit rows. It goes through ClearList, so the user
         /// is asked before any existing data is replaced.
         /// </summary>
-        private async void AddFertM1()
+        private async Task AddFertM1()
         {
             bool cc = await ClearList();
             if (cc)
