@@ -311,6 +311,7 @@ namespace Fertilizer_mixer
                                     if (SaveFertSet(Selectedslot.SlotName))
                                     {
                                         Preferences.Set(Selectedslot.SlotName + "-N", z);
+                                        (mainpage as MainPage).SetSlotName(Selectedslot.SlotName, z);
                                         await DisplayAlert(AppResources.Inform, AppResources.SaveSuccessful + " " + Selectedslot.SlotName, AppResources.Ok);
                                     }
                                     else
@@ -331,6 +332,7 @@ namespace Fertilizer_mixer
                                     if (SaveFertSet(Selectedslot.SlotName))
                                     {
                                         Preferences.Set(Selectedslot.SlotName + "-N", z);
+                                        (mainpage as MainPage).SetSlotName(Selectedslot.SlotName, z);
                                         await DisplayAlert(AppResources.Inform, AppResources.SaveSuccessful + " " + Selectedslot.SlotName, AppResources.Ok);
                                     }
                                     else
@@ -354,6 +356,7 @@ namespace Fertilizer_mixer
                             if (SaveFertSet(Selectedslot.SlotName))
                             {
                                 Preferences.Set(Selectedslot.SlotName + "-N", z);
+                                (mainpage as MainPage).SetSlotName(Selectedslot.SlotName, z);
                                 await DisplayAlert(AppResources.Inform, AppResources.SaveSuccessful + " " + Selectedslot.SlotName, AppResources.Ok);
                             }
                             else
@@ -367,7 +370,6 @@ namespace Fertilizer_mixer
                         }
 
                     }
-                    (mainpage as MainPage).SetSlotName(Selectedslot.SlotName, Preferences.Get(Selectedslot.SlotName + "-N", ""));
                 }
             }
             await Navigation.PopModalAsync();
@@ -416,7 +418,8 @@ namespace Fertilizer_mixer
                     for (int i = 0; i < F.Length - 1; i++)
                     {
                         string[] S = F[i].Split('*');
-
+                        // A record too short to hold the amount and flag is skipped; opening skips it too.
+                        if (S.Length < 17) continue;
                         htmlsource.Html = htmlsource.Html + "#" + (i + 1).ToString() + " " + ExtractFertInfo(S) + @", " + AppResources.Amount + " = " + S[15] + @", ";
                         if (S[16] == "1") htmlsource.Html = htmlsource.Html + @"In use";
                         else htmlsource.Html = htmlsource.Html + @"Not in use";
