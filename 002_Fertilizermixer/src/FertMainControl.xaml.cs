@@ -268,7 +268,8 @@ namespace Fertilizer_mixer
             }
             else
             {
-                SetColor(true);
+                // An excluded row is greyed, as when its tick is taken off.
+                SetColor(f.Included);
             }
         }
 

@@ -107,7 +107,10 @@ namespace Fertilizer_mixer
                 infoText.Text = getFertdata(sf);
             }
             else
+            {
+                sf = null;
                 this.infoText.Text = "";
+            }
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Fertilizer_mixer
             Wlist.Add(new Units() { Name = "Gram", ShortName = "g", ConvertValue = 1000, DisplayName = "" });
             Wlist.Add(new Units() { Name = "Kilogram", ShortName = "Kg", ConvertValue = 1000000, DisplayName = "" });
             Wlist.Add(new Units() { Name = "Ton", ShortName = "t", ConvertValue = 1000000000, DisplayName = "" });
-            Wlist.Add(new Units() { Name = "Ounce", ShortName = "oz", ConvertValue = 28341.5f, DisplayName = "" });
+            Wlist.Add(new Units() { Name = "Ounce", ShortName = "oz", ConvertValue = 28349.5f, DisplayName = "" });
             // A float holds about seven significant digits, so large factors like this one are
             // stored slightly rounded.
             Wlist.Add(new Units() { Name = "Pound", ShortName = "lb", ConvertValue = 453592.38f, DisplayName = "" });
@@ -35,12 +35,12 @@ namespace Fertilizer_mixer
             Qlist.Add(new Units() { Name = "US fluid ounce", ShortName = "fl oz", ConvertValue = 0.02957f, DisplayName = "" });
             Qlist.Add(new Units() { Name = "Gallon", ShortName = "gal", ConvertValue = 3.785f, DisplayName = "" });
 
-            // Several abbreviations here also appear in the weight or volume lists with their own
+            // Several abbreviations here also appear in the weight or volume lists, with the same
             // factors.
             Alllist.Add(new Units() { Name = "Milligram", ShortName = "mg", ConvertValue = 1, DisplayName = "" });
             Alllist.Add(new Units() { Name = "Gram", ShortName = "g", ConvertValue = 1000, DisplayName = "" });
             Alllist.Add(new Units() { Name = "Kilogram", ShortName = "Kg", ConvertValue = 1000000, DisplayName = "" });
-            Alllist.Add(new Units() { Name = "Ton", ShortName = "t", ConvertValue = 1, DisplayName = "" });
+            Alllist.Add(new Units() { Name = "Ton", ShortName = "t", ConvertValue = 1000000000, DisplayName = "" });
             Alllist.Add(new Units() { Name = "Liter", ShortName = "L", ConvertValue = 1, DisplayName = "" });
             Alllist.Add(new Units() { Name = "Gallon", ShortName = "gal", ConvertValue = 3.785f, DisplayName = "" });
             Alllist.Add(new Units() { Name = "CC", ShortName = "cc", ConvertValue = 0.001f, DisplayName = "" });
