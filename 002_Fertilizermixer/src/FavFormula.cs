@@ -15,7 +15,7 @@ namespace Fertilizer_mixer
         public string Label => "N-P-K = " + ToString();
 
         /// <summary>
-        /// "N-P-K", the form AddFav builds and LoadFervFormula splits on '-'.
+        /// "N-P-K", the form AddFav builds and LoadFavFormula splits on '-'.
         /// </summary>
         public override string ToString()
         {

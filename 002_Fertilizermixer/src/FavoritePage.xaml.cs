@@ -19,7 +19,7 @@ namespace Fertilizer_mixer
 		{
 			InitializeComponent ();
             favFormList = new ObservableCollection<FavFormula>();
-            LoadFervFormula();
+            LoadFavFormula();
 		}
 
         public void Initial()
@@ -29,11 +29,11 @@ namespace Fertilizer_mixer
             delBtn.Text = AppResources.Delete;
             okBtn.Text = AppResources.Ok;
 
-            LoadFervFormula();
+            LoadFavFormula();
             delBtn.IsEnabled = false;
         }
 
-        void LoadFervFormula()
+        void LoadFavFormula()
         {
             string strText = Preferences.Get("FAVFORMULA1", "");
             // An empty preference leaves the current list unchanged. Clear runs only when there is
@@ -61,7 +61,7 @@ namespace Fertilizer_mixer
             {
                 if (strText != "")
                 {
-                    // This builds the same '|' and '-' format that LoadFervFormula parses, so the
+                    // This builds the same '|' and '-' format that LoadFavFormula parses, so the
                     // two must change together.
                     strText += "|" + fo.ToString();
                 }

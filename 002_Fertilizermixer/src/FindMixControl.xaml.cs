@@ -19,7 +19,7 @@ namespace Fertilizer_mixer
         /// One favorites page is reused for every open, so Initial() must run before each push to
         /// refresh it.
         /// </summary>
-        private readonly FavoritePage fevPage = new FavoritePage();
+        private readonly FavoritePage favPage = new FavoritePage();
         private double targetN = 15;
         private double targetP = 15;
         private double targetK = 15;
@@ -149,15 +149,15 @@ namespace Fertilizer_mixer
             switch (res[0])
             {
                 case "O":
-                    fevPage.Initial();
+                    favPage.Initial();
                     // Owner is set so the favorites page can hand a chosen target back to this
                     // control.
-                    fevPage.Owner = this;
-                    await Navigation.PushModalAsync(fevPage);
+                    favPage.Owner = this;
+                    await Navigation.PushModalAsync(favPage);
                     break;
 
                 case "+":
-                    int retCode = fevPage.AddFav(targetN, targetP, targetK);
+                    int retCode = favPage.AddFav(targetN, targetP, targetK);
 
                     // AddFav result codes 1, 2 and 3 map to duplicate, invalid value and list
                     // full; any other code counts as success and raises nothing.

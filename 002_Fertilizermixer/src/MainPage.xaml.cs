@@ -23,7 +23,7 @@ namespace Fertilizer_mixer
         int TryCount;
         string LngShort;
 
-        readonly FavoritePage fevPage = new FavoritePage();
+        readonly FavoritePage favPage = new FavoritePage();
         readonly FindMixControl findMixControl = new FindMixControl();
 
         readonly FertListClass fertListDB = new FertListClass();
@@ -87,7 +87,7 @@ namespace Fertilizer_mixer
 
             DisplayInfo di = DeviceDisplay.MainDisplayInfo;
             displayDensity = di.Density;
-            fevPage.Owner = this;
+            favPage.Owner = this;
 
             var myAd = new AdMobView()
             {
