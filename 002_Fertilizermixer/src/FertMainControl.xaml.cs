@@ -14,11 +14,11 @@ namespace Fertilizer_mixer
     {
         public event EventHandler<EventArgs> OnDataChanged;
         public event EventHandler<FertEventArgs> OnDataChangedError;
-        Color defaultBobyColor;
+        Color defaultBodyColor;
         Color deactiveBodyColor;
         object fertDB;
 
-        PopupMenu modValumemenu = new PopupMenu();
+        PopupMenu modVolumeMenu = new PopupMenu();
 
         Fertilizerx f = new Fertilizerx();
         int identity;
@@ -37,27 +37,27 @@ namespace Fertilizer_mixer
             includeCheck.IsChecked = false;
 
             // The step labels are parsed with the invariant culture in
-            // ModValumemenu_OnItemSelected, so "+0.5" reads as one half under any device locale;
+            // ModVolumeMenu_OnItemSelected, so "+0.5" reads as one half under any device locale;
             // "<<" is the undo entry and is never parsed.
-            modValumemenu.ItemsSource = new string[]{"+100", "+25", "+10", "+5", "+1", "+0.5",  "<<", "-0.5", "-1", "-5", "-10", "-25", "-100" };
-            modValumemenu.OnItemSelected += ModValumemenu_OnItemSelected;
+            modVolumeMenu.ItemsSource = new string[]{"+100", "+25", "+10", "+5", "+1", "+0.5",  "<<", "-0.5", "-1", "-5", "-10", "-25", "-100" };
+            modVolumeMenu.OnItemSelected += ModVolumeMenu_OnItemSelected;
             modVolumeBtn.IsEnabled = false;
 
             QuanHistory.Clear();
         }
 
-        private void ModValumemenu_OnItemSelected(string item)
+        private void ModVolumeMenu_OnItemSelected(string item)
         {
             if(item!="<<")
             {
-                if(double.TryParse(item, NumberStyles.Float, CultureInfo.InvariantCulture, out double valor))
+                if(double.TryParse(item, NumberStyles.Float, CultureInfo.InvariantCulture, out double step))
                 {
                     // Each step pushes the prior quantity so "<<" can restore it; the pushed value
                     // is the one before clamping, so undo returns exactly what was shown.
                     QuanHistory.Add(f.Quantity);
                     // Negative steps clamp at zero: 3 with "-5" becomes 0, and undo then restores
                     // 3.
-                    f.Quantity = Math.Max(0,f.Quantity + valor);
+                    f.Quantity = Math.Max(0,f.Quantity + step);
                     quanTxt.Text = f.Quantity.ToString("#,##0.0##");
                     // Raised without a null check, unlike the other handlers, so the hosting page
                     // must subscribe before the step menu is used.
@@ -128,24 +128,24 @@ namespace Fertilizer_mixer
         {
             set
             {
-                defaultBobyColor = value;
+                defaultBodyColor = value;
             }
         }
 
         private void detailsBtn_Clicked(object sender, EventArgs e)
         {
-            Xam.Plugin.PopupMenu popemenu = new Xam.Plugin.PopupMenu();
+            Xam.Plugin.PopupMenu popmenu = new Xam.Plugin.PopupMenu();
             // The remove entry is offered only when a fertilizer with elements is loaded.
             if(TotalElements>0)
             {
-                popemenu.ItemsSource = new string[] { "+|"+AppResources.SelectFertilizers, "^|"+AppResources.EditFertData, "-|" + AppResources.Remove};
+                popmenu.ItemsSource = new string[] { "+|"+AppResources.SelectFertilizers, "^|"+AppResources.EditFertData, "-|" + AppResources.Remove};
             }
             else
             {
-                popemenu.ItemsSource = new string[] { "+|" + AppResources.SelectFertilizers, "^|" + AppResources.EditFertData};
+                popmenu.ItemsSource = new string[] { "+|" + AppResources.SelectFertilizers, "^|" + AppResources.EditFertData};
             }
-            popemenu.OnItemSelected+= Popmenu_OnItemSelected;
-            popemenu.ShowPopup(sender as View);
+            popmenu.OnItemSelected+= Popmenu_OnItemSelected;
+            popmenu.ShowPopup(sender as View);
         }
 
         private async void Popmenu_OnItemSelected(string item)
@@ -286,7 +286,7 @@ namespace Fertilizer_mixer
         {
             if (active)
             {
-                bodyGrid.BackgroundColor = defaultBobyColor;
+                bodyGrid.BackgroundColor = defaultBodyColor;
                 quanBody.BackgroundColor = Color.White;
             }
             else
@@ -300,20 +300,20 @@ namespace Fertilizer_mixer
         {
             // The old quantity survives an edit of the fertilizer data; a row that was at 0 starts
             // at 100 instead.
-            double quanAnt = f.Quantity;
+            double oldQuantity = f.Quantity;
             // History is cleared on every load, so undo never crosses into a previous fertilizer.
             QuanHistory.Clear();
 
             f = (Fertilizerx)e.Info.Clone();
             if (f.TotalElements>0)
             {
-                if(quanAnt==0)
+                if(oldQuantity==0)
                 {
                     f.Quantity = 100;
                 }
                 else
                 {
-                    f.Quantity = quanAnt;
+                    f.Quantity = oldQuantity;
                 }
 
                 f.Included = true;
@@ -393,7 +393,7 @@ namespace Fertilizer_mixer
         {
             // The step menu is shared by the row and built once in the constructor; it is enabled
             // only while a fertilizer with elements is loaded.
-            modValumemenu.ShowPopup(sender as View);
+            modVolumeMenu.ShowPopup(sender as View);
         }
     }
 }
