@@ -31,7 +31,7 @@ namespace Fertilizer_mixer
             verLb.Text = "Version:" + VersionTracking.CurrentVersion + " Build:" + VersionTracking.CurrentBuild;
             // Store review is offered only on Android. The frame is hidden too, so no empty yellow
             // frame is left in the button row.
-            if (Device.RuntimePlatform != "Android")
+            if (Device.RuntimePlatform != Device.Android)
             {
                 rateBtn.IsVisible = false;
                 ratingFrm.IsVisible = false;

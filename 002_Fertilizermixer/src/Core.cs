@@ -560,7 +560,7 @@ namespace Fertilizer_mixer
         /// Tries an exact nutrient match first and falls back to ratio matching when it fails.
         /// Overwrites the target and tolerance that were set earlier.
         /// </summary>
-        public int DoBlending2(double trgN, double trgP, double trgK, double  accErr, double filler)
+        public int DoBlending(double trgN, double trgP, double trgK, double  accErr, double filler)
         {
             tgN = trgN;
             tgP = trgP;

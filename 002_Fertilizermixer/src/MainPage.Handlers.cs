@@ -472,7 +472,7 @@ namespace Fertilizer_mixer
                 // empty engine.
                 if (core.NumberFertilizer > 0)
                 {
-                    FindResult = core.DoBlending2(targetN, targetP, targetK, ErrorBound, 0);
+                    FindResult = core.DoBlending(targetN, targetP, targetK, ErrorBound, 0);
 
                     if (FindResult >= 0)
                     {
@@ -736,7 +736,7 @@ namespace Fertilizer_mixer
         {
             TranslateExtension te = new TranslateExtension
             {
-                Cultur = new CultureInfo(e.Lng)
+                Culture = new CultureInfo(e.Lng)
             };
             // The culture is applied through the TranslateExtension first, so UpdateLng and Recal
             // pick up the new language strings.

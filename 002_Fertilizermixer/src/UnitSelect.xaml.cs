@@ -22,9 +22,9 @@ namespace Fertilizer_mixer
             UnitType = unittype;
             ResourceManager = new System.Resources.ResourceManager(typeof(Resources.AppResources));
             clinfo = new System.Globalization.CultureInfo(cul);
-            CreateFertList();
+            CreateUnitList();
         }
-        private void CreateFertList()
+        private void CreateUnitList()
         {
             List<Units> a = new List<Units>();
             if (UnitType == UnitType.Weight)

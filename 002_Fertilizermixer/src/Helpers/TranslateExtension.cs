@@ -17,7 +17,7 @@ namespace Fertilizer_mixer.Helpers
         const string ResourceId = "Fertilizer_mixer.Resources.AppResources";
 
         public string Text { get; set; }
-        public CultureInfo Cultur { get; set; }
+        public CultureInfo Culture { get; set; }
 
         public object ProvideValue(IServiceProvider serviceProvider)
         {
@@ -30,8 +30,8 @@ namespace Fertilizer_mixer.Helpers
             ResourceManager resmgr = new ResourceManager(ResourceId,
                                      typeof(TranslateExtension).GetTypeInfo().Assembly);
 
-            // A null Cultur makes the lookup use the current UI culture.
-            return resmgr.GetString(Text, Cultur);
+            // A null Culture makes the lookup use the current UI culture.
+            return resmgr.GetString(Text, Culture);
         }
     }
 }
