@@ -32,9 +32,9 @@ namespace Fertilizer_mixer.Helpers
         {
             // The base path comes from each platform's IBaseUrl, so file names are joined onto a
             // platform-specific root.
-            string htmlSource = DependencyService.Get<IBaseUrl>().Get();
+            string baseUrl = DependencyService.Get<IBaseUrl>().Get();
             
-            string test;
+            string pagePath;
             
             // The help page returns early so the first-start branch below is never reached for
             // "hp".
@@ -47,50 +47,50 @@ namespace Fertilizer_mixer.Helpers
                     switch (lngshrt)
                     {
                         case "th":
-                            test = Path.Combine(htmlSource, "help_th.html"); break; 
+                            pagePath = Path.Combine(baseUrl, "help_th.html"); break; 
                         case "en":
-                            test = Path.Combine(htmlSource, "help_en.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_en.html"); break;
                         case "es":
-                            test = Path.Combine(htmlSource, "help_es.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_es.html"); break;
                         case "fr":
-                            test = Path.Combine(htmlSource, "help_fr.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_fr.html"); break;
                         case "hi":
-                            test = Path.Combine(htmlSource, "help_hi.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_hi.html"); break;
                         case "id":
-                            test = Path.Combine(htmlSource, "help_id.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_id.html"); break;
                         case "ja":
-                            test = Path.Combine(htmlSource, "help_ja.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_ja.html"); break;
                         case "km":
-                            test = Path.Combine(htmlSource, "help_km.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_km.html"); break;
                         case "ko":
-                            test = Path.Combine(htmlSource, "help_ko.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_ko.html"); break;
                         case "lo":
-                            test = Path.Combine(htmlSource, "help_lo.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_lo.html"); break;
                         case "ms":
-                            test = Path.Combine(htmlSource, "help_ms.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_ms.html"); break;
                         case "my":
-                            test = Path.Combine(htmlSource, "help_my.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_my.html"); break;
                         case "pl":
-                            test = Path.Combine(htmlSource, "help_pl.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_pl.html"); break;
                         case "pt":
-                            test = Path.Combine(htmlSource, "help_pt.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_pt.html"); break;
                         case "ru":
-                            test = Path.Combine(htmlSource, "help_ru.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_ru.html"); break;
                         case "vi":
-                            test = Path.Combine(htmlSource, "help_vi.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_vi.html"); break;
                         case "zh":
-                            test = Path.Combine(htmlSource, "help_zh.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_zh.html"); break;
                         // Any code without its own help file, including unknown ones, gets
                         // English.
                         default:
-                            test = Path.Combine(htmlSource, "help_en.html"); break;
+                            pagePath = Path.Combine(baseUrl, "help_en.html"); break;
                     }
                 }
                 else
                 {
-                    test = Path.Combine(htmlSource, "help_en.html");                    
+                    pagePath = Path.Combine(baseUrl, "help_en.html");                    
                 }
-                helpView.Source = test; return;
+                helpView.Source = pagePath; return;
             }
 
             // Only Thai and English first-start pages exist; every other language code shows
@@ -102,18 +102,18 @@ namespace Fertilizer_mixer.Helpers
                     switch (lngshrt)
                     {
                         case "th":
-                            test = Path.Combine(htmlSource, "First_th.html"); break;
+                            pagePath = Path.Combine(baseUrl, "First_th.html"); break;
                         case "en":
-                            test = Path.Combine(htmlSource, "First_en.html"); break;
+                            pagePath = Path.Combine(baseUrl, "First_en.html"); break;
                         default:
-                            test = Path.Combine(htmlSource, "First_en.html"); break;
+                            pagePath = Path.Combine(baseUrl, "First_en.html"); break;
                     }
                 }
                 else
                 {
-                    test = Path.Combine(htmlSource, "First_en.html");
+                    pagePath = Path.Combine(baseUrl, "First_en.html");
                 }
-                helpView.Source = test;
+                helpView.Source = pagePath;
             }
         }
         void closeBtn_Clicked(System.Object sender, System.EventArgs e)
