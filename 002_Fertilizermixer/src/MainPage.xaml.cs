@@ -307,12 +307,12 @@ namespace Fertilizer_mixer
 
             for (int i = 0; i < listContainer.Children.Count; i++)
             {
-                FertMainControl fallInOne = ((FertMainControl)listContainer.Children[i]);
-                Fertilizer onefert = fallInOne.GetAll();
+                FertMainControl row = (FertMainControl)listContainer.Children[i];
+                Fertilizer onefert = row.GetAll();
                 // A row counts only when it is ticked and its quantity is positive. The same test
                 // is repeated in the listing loop below and in CalNetTotal, so all three must stay
                 // in step.
-                if (fallInOne.Included & onefert.Quantity > 0)
+                if (row.Included & onefert.Quantity > 0)
                 {
                     nSum += onefert.QNitrogen;
                     pSum += onefert.QPhosphorus;
@@ -378,12 +378,12 @@ namespace Fertilizer_mixer
                 html.Html += "<b>" + AppResources.ListInusedFert + " --------</b><br>";
                 for (int i = 0; i < listContainer.Children.Count; i++)
                 {
-                    Fertilizer xxF = ((FertMainControl)listContainer.Children[i]).GetAll();
-                    if (((FertMainControl)listContainer.Children[i]).Included & xxF.Quantity > 0)
+                    Fertilizer onefert = ((FertMainControl)listContainer.Children[i]).GetAll();
+                    if (((FertMainControl)listContainer.Children[i]).Included & onefert.Quantity > 0)
                     {
                         // The bracketed figure is each row's share relative to the smallest
                         // included row. For 100 g and 250 g rows it shows (1.0) and (2.5).
-                        html.Html += "<i> - " + xxF.NPKName + " = " + xxF.Quantity.ToString("#,##0.0") + " " + unit.ShortName + " (" + (xxF.Quantity / minIncludedFert).ToString("#0.0") + ")</i><br>";
+                        html.Html += "<i> - " + onefert.NPKName + " = " + onefert.Quantity.ToString("#,##0.0") + " " + unit.ShortName + " (" + (onefert.Quantity / minIncludedFert).ToString("#0.0") + ")</i><br>";
                     }
                 }
 
