@@ -295,23 +295,22 @@ namespace Fertilizer_mixer
                     // from an empty one.
                     if (Selectedslot.FertsInfo != "Empty")  // already has some fertilizer data
                     {
-                        var x1 = await DisplayAlert(AppResources.Warning, AppResources.WouldYouLikeToOverwriteExistingData, AppResources.Yes, AppResources.No);
-                        if (x1)
+                        if (await DisplayAlert(AppResources.Warning, AppResources.WouldYouLikeToOverwriteExistingData, AppResources.Yes, AppResources.No))
                         {
-                            string y= Preferences.Get(Selectedslot.SlotName + "-N", ""); // existing title
+                            string existingTitle = Preferences.Get(Selectedslot.SlotName + "-N", "");
                             // With no stored title, the prompt offers the current set's title;
                             // otherwise it offers the slot's existing title.
-                            if (y == "")
+                            if (existingTitle == "")
                             {
-                                string z = await DisplayPromptAsync(AppResources.InputTheName, AppResources.GiveNameForThisFertilizer, AppResources.Ok, AppResources.Cancel, FertSetTitle, -1, Keyboard.Chat, FertSetTitle);
+                                string setName = await DisplayPromptAsync(AppResources.InputTheName, AppResources.GiveNameForThisFertilizer, AppResources.Ok, AppResources.Cancel, FertSetTitle, -1, Keyboard.Chat, FertSetTitle);
                                 // DisplayPromptAsync returns null on Cancel; an empty name is
                                 // still accepted and saved.
-                                if (z != null)
+                                if (setName != null)
                                 {
                                     if (SaveFertSet(Selectedslot.SlotName))
                                     {
-                                        Preferences.Set(Selectedslot.SlotName + "-N", z);
-                                        (mainpage as MainPage).SetSlotName(Selectedslot.SlotName, z);
+                                        Preferences.Set(Selectedslot.SlotName + "-N", setName);
+                                        (mainpage as MainPage).SetSlotName(Selectedslot.SlotName, setName);
                                         await DisplayAlert(AppResources.Inform, AppResources.SaveSuccessful + " " + Selectedslot.SlotName, AppResources.Ok);
                                     }
                                     else
@@ -326,13 +325,13 @@ namespace Fertilizer_mixer
                             }
                             else
                             {  // already has a title
-                                string z = await DisplayPromptAsync(AppResources.InputTheName, AppResources.GiveNameForThisFertilizer, AppResources.Ok, AppResources.Cancel, y, -1, Keyboard.Chat, y);
-                                if (z != null)
+                                string setName = await DisplayPromptAsync(AppResources.InputTheName, AppResources.GiveNameForThisFertilizer, AppResources.Ok, AppResources.Cancel, existingTitle, -1, Keyboard.Chat, existingTitle);
+                                if (setName != null)
                                 {
                                     if (SaveFertSet(Selectedslot.SlotName))
                                     {
-                                        Preferences.Set(Selectedslot.SlotName + "-N", z);
-                                        (mainpage as MainPage).SetSlotName(Selectedslot.SlotName, z);
+                                        Preferences.Set(Selectedslot.SlotName + "-N", setName);
+                                        (mainpage as MainPage).SetSlotName(Selectedslot.SlotName, setName);
                                         await DisplayAlert(AppResources.Inform, AppResources.SaveSuccessful + " " + Selectedslot.SlotName, AppResources.Ok);
                                     }
                                     else
@@ -350,13 +349,13 @@ namespace Fertilizer_mixer
                     else // Empty slot
                     {
                         // asking a title 
-                        string z = await DisplayPromptAsync(AppResources.InputTheName, AppResources.GiveNameForThisFertilizer, AppResources.Ok, AppResources.Cancel, FertSetTitle, -1, Keyboard.Chat, FertSetTitle);
-                        if (z != null)
+                        string setName = await DisplayPromptAsync(AppResources.InputTheName, AppResources.GiveNameForThisFertilizer, AppResources.Ok, AppResources.Cancel, FertSetTitle, -1, Keyboard.Chat, FertSetTitle);
+                        if (setName != null)
                         {
                             if (SaveFertSet(Selectedslot.SlotName))
                             {
-                                Preferences.Set(Selectedslot.SlotName + "-N", z);
-                                (mainpage as MainPage).SetSlotName(Selectedslot.SlotName, z);
+                                Preferences.Set(Selectedslot.SlotName + "-N", setName);
+                                (mainpage as MainPage).SetSlotName(Selectedslot.SlotName, setName);
                                 await DisplayAlert(AppResources.Inform, AppResources.SaveSuccessful + " " + Selectedslot.SlotName, AppResources.Ok);
                             }
                             else
