@@ -23,7 +23,7 @@ namespace Fertilizer_mixer
         private Entry feTxt;
         private Entry mnTxt;
         private Entry znTxt;
-        private Entry coTxt;
+        private Entry cuTxt;
         private Entry bTxt;
         private Entry moTxt;
         private Entry clTxt;
@@ -169,8 +169,8 @@ namespace Fertilizer_mixer
             AddNutrientRow(detailsGrid, 12, AppResources.Manganese, Color.LightPink, mnTxt, mnTxt_Focused, mnTxt_Unfocused);
             znTxt = new Entry();
             AddNutrientRow(detailsGrid, 13, AppResources.Zinc, Color.LightPink, znTxt, znTxt_Focused, znTxt_Unfocused);
-            coTxt = new Entry();
-            AddNutrientRow(detailsGrid, 14, AppResources.Copper, Color.LightPink, coTxt, coTxt_Focused, coTxt_Unfocused);
+            cuTxt = new Entry();
+            AddNutrientRow(detailsGrid, 14, AppResources.Copper, Color.LightPink, cuTxt, cuTxt_Focused, cuTxt_Unfocused);
             bTxt = new Entry();
             AddNutrientRow(detailsGrid, 15, AppResources.Boron, Color.LightPink, bTxt, bTxt_Focused, bTxt_Unfocused);
             moTxt = new Entry();
@@ -402,7 +402,7 @@ namespace Fertilizer_mixer
             fertEntryViews.Add(feTxt);
             fertEntryViews.Add(mnTxt);
             fertEntryViews.Add(znTxt);
-            fertEntryViews.Add(coTxt);
+            fertEntryViews.Add(cuTxt);
             fertEntryViews.Add(bTxt);
             fertEntryViews.Add(moTxt);
             fertEntryViews.Add(clTxt);
@@ -425,7 +425,7 @@ namespace Fertilizer_mixer
             FertilizerGlobals.GlobalFertIron = ParseAmount(feTxt.Text);
             FertilizerGlobals.GlobalFertManganese = ParseAmount(mnTxt.Text);
             FertilizerGlobals.GlobalFertZinc = ParseAmount(znTxt.Text);
-            FertilizerGlobals.GlobalFertCopper = ParseAmount(coTxt.Text);
+            FertilizerGlobals.GlobalFertCopper = ParseAmount(cuTxt.Text);
             FertilizerGlobals.GlobalFertBoron = ParseAmount(bTxt.Text);
             FertilizerGlobals.GlobalFertMolybdenum = ParseAmount(moTxt.Text);
             FertilizerGlobals.GlobalFertChlorine = ParseAmount(clTxt.Text);

@@ -49,7 +49,7 @@ namespace Fertilizer_mixer
             feTxt.Text = NumberToText(f.Ferreous);
             mnTxt.Text = NumberToText(f.Manganese);
             znTxt.Text = NumberToText(f.Zinc);
-            coTxt.Text = NumberToText(f.Copper);
+            cuTxt.Text = NumberToText(f.Copper);
             bTxt.Text = NumberToText(f.Boron);
             moTxt.Text = NumberToText(f.Molybdenum);
             clTxt.Text = NumberToText(f.Chloride);
@@ -72,7 +72,7 @@ namespace Fertilizer_mixer
             feTxt.TextColor = f.Ferreous > 0 ? Color.Black : Color.LightGray;
             mnTxt.TextColor = f.Manganese > 0 ? Color.Black : Color.LightGray;
             znTxt.TextColor = f.Zinc > 0 ? Color.Black : Color.LightGray;
-            coTxt.TextColor = f.Copper > 0 ? Color.Black : Color.LightGray;
+            cuTxt.TextColor = f.Copper > 0 ? Color.Black : Color.LightGray;
             bTxt.TextColor = f.Boron > 0 ? Color.Black : Color.LightGray;
             moTxt.TextColor = f.Molybdenum > 0 ? Color.Black : Color.LightGray;
             clTxt.TextColor = f.Chloride > 0 ? Color.Black : Color.LightGray;
@@ -327,17 +327,17 @@ namespace Fertilizer_mixer
         }
 
 
-        private async void EvalCo()
+        private async void EvalCu()
         {
-            if (!(float.TryParse(coTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
+            if (!(float.TryParse(cuTxt.Text, out float newValue)) || newValue < 0 || newValue > 100)
             {
                 await DisplayAlert(AppResources.Error, AppResources.Copper + " " + AppResources.ValueError + ", (0 - 100)", AppResources.Ok);
-                coTxt.Focus();
+                cuTxt.Focus();
             }
             else
             {
                 f.Copper = newValue;
-                coTxt.Text = NumberToText(newValue);
+                cuTxt.Text = NumberToText(newValue);
                 if (!IsUnder100())
                 {
                     await DisplayAlert(AppResources.Error, AppResources.TotalElementsValueMustLessThan + " 100", AppResources.Ok);
@@ -490,9 +490,9 @@ namespace Fertilizer_mixer
             EvalZn();
         }
 
-        private void coTxt_Unfocused(object sender, FocusEventArgs e)
+        private void cuTxt_Unfocused(object sender, FocusEventArgs e)
         {
-            EvalCo();
+            EvalCu();
         }
 
         private void bTxt_Unfocused(object sender, FocusEventArgs e)
@@ -645,9 +645,9 @@ namespace Fertilizer_mixer
             znTxt.TextColor = Color.Black;   
         }
 
-        private void coTxt_Focused(object sender, FocusEventArgs e)
+        private void cuTxt_Focused(object sender, FocusEventArgs e)
         {
-            coTxt.TextColor = Color.Black;
+            cuTxt.TextColor = Color.Black;
         }
 
         private void bTxt_Focused(object sender, FocusEventArgs e)
