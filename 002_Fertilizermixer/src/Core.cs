@@ -103,7 +103,7 @@ namespace Fertilizer_mixer
                 n.Q += l[i].Quantity;
             }
 
-            n.TotalQ = n.Q + (double)filler;
+            n.TotalQ = n.Q + filler;
             if (n.TotalQ > 0)
             {
                 n.N = 100 * totalN / n.TotalQ;
@@ -175,7 +175,7 @@ namespace Fertilizer_mixer
             ret.diffvalue = 0;
             if (b > 0)
             {
-                ret.diffvalue = 100 * (float)Math.Abs(a - b) / b; //Percentage
+                ret.diffvalue = 100 * Math.Abs(a - b) / b; //Percentage
                 if (ret.diffvalue < AcceptableError)
                 {
                     ret.bit = 0;
@@ -187,7 +187,7 @@ namespace Fertilizer_mixer
             }
             else
             {
-                ret.diffvalue = (float)Math.Abs(a) * 100;
+                ret.diffvalue = Math.Abs(a) * 100;
                 if (ret.diffvalue < AcceptableError / 100)
                 {
                     ret.bit = 0;

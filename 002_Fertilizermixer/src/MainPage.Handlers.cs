@@ -260,10 +260,10 @@ namespace Fertilizer_mixer
             {
                 for (int k = 0; k < oFList.Count; k++)
                 {
-                    Net += (double)oFList[k].QNitrogen;
-                    Phos += (double)oFList[k].QPhosphorus;
-                    Pots += (double)oFList[k].QPotassium;
-                    totalQ += (double)oFList[k].Quantity;
+                    Net += oFList[k].QNitrogen;
+                    Phos += oFList[k].QPhosphorus;
+                    Pots += oFList[k].QPotassium;
+                    totalQ += oFList[k].Quantity;
                 }
                 if (totalQ > 0)
                 {
@@ -359,7 +359,7 @@ namespace Fertilizer_mixer
                 }
                 if (cntSE > 0)
                 {
-                    averageSE = averageSE / (double)cntSE;
+                    averageSE = averageSE / cntSE;
                 }
                 // Taking away the fertilizer weight leaves the filler needed. With the numbers
                 // above, 400 - 200 = 200 of filler. A result of zero or less means no filler is
