@@ -38,14 +38,12 @@ namespace Fertilizer_mixer
         /// </summary>
         public TargetNPK getTargetValue()
         {
-            TargetNPK nTarget = new TargetNPK
+            return new TargetNPK
             {
                 N = targetN,
                 P = targetP,
                 K = targetK
             };
-
-            return nTarget;
         }
 
         public void AssignDesiredNPK(double n, double p, double k)

@@ -19,8 +19,7 @@ namespace Fertilizer_mixer
         {
             // The preset is applied only if ClearList reports that clearing went ahead. The
             // Children[0..n] slots being filled must already exist in listContainer.
-            bool okToAdd = await ClearList();
-            if (okToAdd)
+            if (await ClearList())
             {
                 // 46-0-0
                 Fertilizerx vfert = fertListDB.GetFert("46-0-0");
@@ -51,8 +50,7 @@ namespace Fertilizer_mixer
 
         private async Task AddFertM3()
         {
-            bool okToAdd = await ClearList();
-            if (okToAdd)
+            if (await ClearList())
             {
                 // 46-0-0
                 Fertilizerx vfert = fertListDB.GetFert("46-0-0");
@@ -608,8 +606,7 @@ namespace Fertilizer_mixer
         {
             UnitsClass vu = new UnitsClass();
             // The unit defaults to "g" when no preference has been saved yet.
-            string psave = Preferences.Get("UNIT", "g");
-            unit = vu.GetUnit(psave);
+            unit = vu.GetUnit(Preferences.Get("UNIT", "g"));
             fertUnitBtn.Text = unit.ShortName;
             RetriveDesiredRate();
         }
@@ -876,8 +873,7 @@ namespace Fertilizer_mixer
                     lmi.Add(new ItemMenu() { ItemText = s.ShortName + "-" + s.Name });
                 }
                 vpm.ItemsSource = lmi;
-                View vv = sender as View;
-                vpm.ShowPopup(vv);
+                vpm.ShowPopup(sender as View);
             }
         }
 

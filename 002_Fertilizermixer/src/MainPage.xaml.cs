@@ -85,8 +85,7 @@ namespace Fertilizer_mixer
             // leaves the list area visible.
             FlistArea.Height = Math.Max(1d, Preferences.Get("LISTHEIGHT", 160d));
 
-            DisplayInfo di = DeviceDisplay.MainDisplayInfo;
-            displayDensity = di.Density;
+            displayDensity = DeviceDisplay.MainDisplayInfo.Density;
             favPage.Owner = this;
 
             var myAd = new AdMobView()
@@ -555,8 +554,7 @@ namespace Fertilizer_mixer
         /// </summary>
         public async void AssignFertilizerSet(FertilizerSet fs, string slotname, string fertname)
         {
-            bool cc = await ClearList();
-            if (cc)
+            if (await ClearList())
             {
                 if (fs.FSet != null)
                 {
@@ -584,8 +582,7 @@ namespace Fertilizer_mixer
         /// </summary>
         private async Task AddFertM1()
         {
-            bool cc = await ClearList();
-            if (cc)
+            if (await ClearList())
             {
                 Fertilizerx f1 = fertListDB.GetFert("46-0-0");
                 f1.Id = 1;
